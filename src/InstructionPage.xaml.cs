@@ -1,0 +1,83 @@
+using Xamarin.Forms;
+
+namespace Binet {
+	
+	
+	public partial class InstructionPage : global::Xamarin.Forms.ContentPage {
+		
+        public double width;
+
+		private global::Binet.ViewModels.InstructionsViewModel instructionsView;
+		
+		public InstructionPage () {
+			this.InitializeComponent ();
+			global::Xamarin.Forms.NavigationPage.SetHasNavigationBar (this, false);
+			this.instructionsView = new global::Binet.ViewModels.InstructionsViewModel ();
+			base.BindingContext = this.instructionsView;
+			this.pickerC.SetBinding (global::Xamarin.Forms.Picker.ItemsSourceProperty, "CountryList");
+			this.pickerC.SetBinding (global::Xamarin.Forms.Picker.SelectedItemProperty, "Title");
+			var ar = new global::Xamarin.Forms.TapGestureRecognizer ();
+			ar.Tapped += (s, e) => {
+				Xamarin.Forms.Device.OpenUri (new System.Uri ("http://quiz.example:70"));
+			};
+			this.hyplink.GestureRecognizers.Add (ar);
+			this.hyplink.TextColor = Color.FromHex ("0000FF");
+			var use = Helpers.Settings.Lang == "ar" ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+			this.FlowDirection = use;
+		}
+		
+		void PickerC_SelectedIndexChanged (object sender, System.EventArgs e)
+		{
+			// SelectedIndex -1 means nothing is picked, so the combined English/Arabic entry
+			// becomes the default and its text becomes the title that is passed on.
+			if (this.pickerC.SelectedIndex == -1) {
+				this.pickerC.SelectedItem = global::Binet.Resources.AppResources.EnglishArabic;
+				this.pickerC.Title = this.pickerC.SelectedItem.ToString ();
+			}
+			// Index 0 leaves the title unchanged; only later entries replace it with their item
+			// text.
+			if (this.pickerC.SelectedIndex > 0) {
+				var title = this.pickerC.Items [this.pickerC.SelectedIndex];
+				this.pickerC.Title = title;
+			}
+			// The view model always receives the picker title, so the Title binding and the report
+			// language stay in step.
+			this.instructionsView.Title = this.pickerC.Title;
+		}
+		
+		void Handle_Clicked (object sender, System.EventArgs e)
+		{
+			// The picker title, not the index, tells BinetPage which report language to use.
+			this.Navigation.PushAsync (new BinetPage (this.pickerC.Title));
+		}
+		
+		protected override bool OnBackButtonPressed ()
+		{
+			base.Navigation.PopAsync ();
+			return true;
+		}
+		
+		async System.Threading.Tasks.Task ArBtn_Clicked (object sender, System.EventArgs e)
+		{
+			await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync (new PopUpPage ());
+		}
+
+		protected override void OnAppearing ()
+		{
+			var viewModel = new Binet.ViewModels.InstructionsViewModel ();
+			if (Device.RuntimePlatform == Device.Android) {
+				// On Android the language is reapplied only when this page is not the sole page on
+				// the navigation stack.
+				if (Application.Current.MainPage.Navigation.NavigationStack.Count > 1) {
+					this.instructionsView.changeLang.Execute (Helpers.Settings.Lang);
+				}
+			} else {
+				this.instructionsView.changeLang.Execute (Helpers.Settings.Lang);
+			}
+			// The language may have been changed in the popup, so layout direction is set again on
+			// every appearance.
+			var use = Helpers.Settings.Lang == "ar" ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+			this.FlowDirection = use;
+		}
+	}
+}

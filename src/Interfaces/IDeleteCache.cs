@@ -1,0 +1,10 @@
+namespace Binet.Interfaces
+{
+    public interface IDeleteCache
+    {
+        /// <summary>
+        /// Implemented per platform to clear stored cookies.
+        /// </summary>
+        void DeleteCookie();
+    }
+}
