@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Binet
+{
+    public class CustomPicker : Picker
+    {
+    }
+}
