@@ -57,7 +57,7 @@ namespace Binet {
 			return true;
 		}
 		
-		async System.Threading.Tasks.Task ArBtn_Clicked (object sender, System.EventArgs e)
+		async void ArBtn_Clicked (object sender, System.EventArgs e)
 		{
 			await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync (new PopUpPage ());
 		}
