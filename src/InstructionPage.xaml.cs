@@ -34,9 +34,8 @@ namespace Binet {
 				this.pickerC.SelectedItem = global::Binet.Resources.AppResources.EnglishArabic;
 				this.pickerC.Title = this.pickerC.SelectedItem.ToString ();
 			}
-			// Index 0 leaves the title unchanged; only later entries replace it with their item
-			// text.
-			if (this.pickerC.SelectedIndex > 0) {
+			// Any chosen entry, Arabic at index 0 included, replaces the title with its item text.
+			if (this.pickerC.SelectedIndex >= 0) {
 				var title = this.pickerC.Items [this.pickerC.SelectedIndex];
 				this.pickerC.Title = title;
 			}
