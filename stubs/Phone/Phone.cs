@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Binet;
+using Binet.Interfaces;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -37,6 +38,11 @@ namespace Phone
                 CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
             Device.PlatformServices = this;
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            var devices = new Devices(this);
+            DependencyService.RegisterSingleton<IDeleteCache>(devices);
+            DependencyService.RegisterSingleton<IFileHelper>(devices);
+            if (platform == "Android")
+                DependencyService.RegisterSingleton<IAndroidExternalStorageWriter>(devices);
             MessagingCenter.Unsubscribe<Page, AlertArguments>(alerts, Page.AlertSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(alerts, Page.AlertSignalName, (page, alert) =>
             {
@@ -79,6 +85,14 @@ namespace Phone
                 else if (words.Length == 3 && words[0] == "pick" && int.TryParse(words[2], out var index)
                     && Find(page, words[1]) is Picker picker)
                     picker.SelectedIndex = index;
+                else if (words.Length == 2 && words[0] == "go" && Visible(page).OfType<WebView>().FirstOrDefault() is WebView web)
+                {
+                    var source = new UrlWebViewSource { Url = words[1] };
+                    var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, words[1]);
+                    web.SendNavigating(navigating);
+                    if (!navigating.Cancel)
+                        web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, words[1], WebNavigationResult.Success));
+                }
                 else if (words.Length == 1 && words[0] == "back")
                 {
                     if (PopupNavigation.Instance.PopupStack.Count > 0)
