@@ -204,10 +204,11 @@ namespace Binet
                 }
                 else if (Device.RuntimePlatform == "Android")
                 {
-                    // These items are added on every matching navigation, with no check for items
-                    // already present.
-                    ToolbarItems.Add(langA);
-                    AddLogoutBtn();
+                    // These items are added once, so that a Login url removes them all.
+                    if (!ToolbarItems.Contains(langA))
+                        ToolbarItems.Add(langA);
+                    if (!ToolbarItems.Contains(Signout))
+                        AddLogoutBtn();
                 }
             }
             // Login urls clear the login flag and remove every toolbar item that login added, so
