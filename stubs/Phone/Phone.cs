@@ -3,6 +3,7 @@
 // does, lists what the screen shows, and takes a user's commands, one a line, from standard input.
 using System;
 using System.CodeDom.Compiler;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -134,7 +135,7 @@ namespace Phone
         static Element Find(Page page, string name) =>
             Visible(page).Concat(page.ToolbarItems).FirstOrDefault(e => NameOf(page, e) == name || TextOf(e) == name);
 
-        static System.Collections.Generic.IEnumerable<Element> Visible(Element element)
+        static IEnumerable<Element> Visible(Element element)
         {
             if (element is VisualElement view && !view.IsVisible)
                 yield break;

@@ -13,13 +13,14 @@ namespace Binet.Tests
     /// <summary>The app started on the stand-in phone, with what the phone printed.</summary>
     class Session
     {
-        static readonly string folder = Path.Combine(Path.GetTempPath(), "binet-tests-" + Environment.ProcessId);
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "binet-tests-" + Environment.ProcessId);
+        public static readonly string Storage = Path.Combine(Folder, "phone");
         readonly StringWriter output = new StringWriter();
 
         static Session()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-            Environment.SetEnvironmentVariable("PHONE_STORAGE", Path.Combine(folder, "phone"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
+            Environment.SetEnvironmentVariable("PHONE_STORAGE", Storage);
         }
 
         public Phone.Phone Phone { get; }
@@ -34,8 +35,6 @@ namespace Binet.Tests
             Phone.Start();
             Screen = Printed;
         }
-
-        public static string Storage => Path.Combine(folder, "phone");
 
         public string Printed
         {
@@ -194,7 +193,7 @@ namespace Binet.Tests
         [Fact]
         public void Download_SavesTheFileAndAlerts()
         {
-            var file = Path.Combine(Path.GetTempPath(), "binet-tests-" + Environment.ProcessId, "Download", "report.txt");
+            var file = Path.Combine(Session.Folder, "Download", "report.txt");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "the report");
             var saved = Path.Combine(Session.Storage, "Download", "report.txt");
