@@ -148,7 +148,7 @@ namespace Binet.Tests
         {
             var session = new Session("ar");
             session.Do("tap Btn");
-            var loggedIn = session.Do("go https://reports.example:50100/BinetNormal/Home");
+            var loggedIn = session.Do("go https://reports.example:50100/BinetNormal/Home", "go https://reports.example:50100/BinetNormal/Report");
             Assert.True(Settings.login);
             Assert.Contains("toolbar langA: English", loggedIn);
             Assert.Contains("toolbar: تسجيل الخروج", loggedIn);
