@@ -277,15 +277,18 @@ namespace Binet
                     }
                 }
 
-                // A new handler is attached on each Download navigation, so the alert can show
-                // once for each earlier download.
-                getFile.OnFileDownloaded += (sender2, e2) =>
+                // A handler is attached on each Download navigation and removes itself once it has
+                // heard a download, so the alert shows once and the page is not kept alive.
+                EventHandler<DownloadEventArgs> downloaded = null;
+                downloaded = (sender2, e2) =>
                 {
+                    getFile.OnFileDownloaded -= downloaded;
                     if (e2.FileSaved)
                     {
                         DisplayAlert("Downloader", "File Saved Successfully", "Close");
                     }
                 };
+                getFile.OnFileDownloaded += downloaded;
             }
         }
 
