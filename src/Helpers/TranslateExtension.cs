@@ -42,9 +42,9 @@ namespace Binet.Helpers
             }
             else
             {
-                // With nothing stored, the device culture's two-letter name is saved, so later
-                // calls take the branch above.
-                Settings.Lang = CrossMultilingual.Current.CurrentCultureInfo.TwoLetterISOLanguageName;
+                // With nothing stored, "ar" is saved for an Arabic device and "en" for any other, so
+                // later calls take the branch above in the language this first lookup shows.
+                Settings.Lang = CrossMultilingual.Current.CurrentCultureInfo.TwoLetterISOLanguageName == "ar" ? "ar" : "en";
             }
 
             var ci = CrossMultilingual.Current.CurrentCultureInfo;
