@@ -309,8 +309,9 @@ namespace Binet
 
                     // The first Login page is loaded again with "&lang=ar" when the app language
                     // is Arabic; first stops this from repeating, since that reload also lands on
-                    // a Login url.
-                    webView.Source = (e.Url + "&lang=ar");
+                    // a Login url. It goes through the view model's URL, so the Source binding stays
+                    // for the language toggle.
+                    binetViewModel.URL = e.Url + "&lang=ar";
                     first++;
                 }            
             }

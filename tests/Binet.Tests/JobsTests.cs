@@ -159,6 +159,8 @@ namespace Binet.Tests
             Assert.DoesNotContain("toolbar", loggedOut);
             Assert.Contains($"web view: {login}&lang=ar\n", loggedOut);
             Assert.Contains($"web view: {login}&lang=ar\n", session.Do($"go {login}?next=1"));
+            session.Do("go https://reports.example:50100/BinetNormal/Home");
+            Assert.EndsWith("&app=m&lang=en\n", session.Do("tap langA"));
         }
 
         [Fact]
