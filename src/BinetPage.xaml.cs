@@ -18,7 +18,7 @@ namespace Binet
         WebView webView;
         int first;
         ToolbarItem InnerSignout, Signout;
-        bool IsVisible;
+        bool loggedIn;
 
         string url;
 
@@ -30,21 +30,21 @@ namespace Binet
 
             NavigationPage.SetHasNavigationBar(this, true);
 
-            var ar = "arabicenglish";
+            var reportLanguage = "arabicenglish";
             // Both English and Arabic spellings of the choice are accepted; any other value keeps
             // the combined "arabicenglish" report.
             if(repLang == "English" || repLang == "انجليزي")
             {
-                ar = "english";
+                reportLanguage = "english";
             }
             else if(repLang == "Arabic" || repLang == "عربي")
             {
-                ar = "arabic";
+                reportLanguage = "arabic";
             }
 
             // The url ends with "lang=" and no value; the Arabic value is appended later from the
             // Login page in webOnEndNavigating.
-            url = "https://reports.example:50100/BinetNormal?reportLanguage=" + ar + "&examCode=Binet&productItemId=69&app=m&lang=";
+            url = "https://reports.example:50100/BinetNormal?reportLanguage=" + reportLanguage + "&examCode=Binet&productItemId=69&app=m&lang=";
 
             webView = new WebView
             {
@@ -78,14 +78,14 @@ namespace Binet
                 ToolbarItems.Remove(langA);
             }
 
-            IsVisible = false;
+            loggedIn = false;
 
             if (Settings.login)
             {
-                IsVisible = true;
+                loggedIn = true;
             }
 
-            binetViewModel = new BinetViewModel(IsVisible, url);
+            binetViewModel = new BinetViewModel(loggedIn, url);
             BindingContext = binetViewModel;
 
             var tapGestureRecognizer = new TapGestureRecognizer();
@@ -102,13 +102,13 @@ namespace Binet
 
         }
 
-        void Handle_Clicked(object sender, System.EventArgs e)
+        void Menu_Clicked(object sender, System.EventArgs e)
         {
             if (!stackmenu.IsVisible)
             {
                 stackmenu.IsVisible = true;
                 // Logout is shown in the menu only while logged in.
-                if (IsVisible)
+                if (loggedIn)
                 {
                     signout.IsVisible = true;
                 }
@@ -119,7 +119,7 @@ namespace Binet
             }
         }
 
-        void Handle_Clicked_2(object sender, System.EventArgs e)
+        void Signout_Clicked(object sender, System.EventArgs e)
         {
             Navigation.PopAsync(true);
             var app = Application.Current as App;
@@ -127,7 +127,7 @@ namespace Binet
 
         }
 
-        void Handle_Clicked_1(object sender, System.EventArgs e)
+        void Lang_Clicked(object sender, System.EventArgs e)
         {
             // The interface language may have changed, so the flow direction is read from Settings
             // again.
@@ -155,10 +155,10 @@ namespace Binet
                 Priority = 1,
                 Text = Binet.Resources.AppResources.Logout,                
                 Command = new Command(() => {
-                    IDeleteCache CookieHandlerService = DependencyService.Get<IDeleteCache>();
-                    if (CookieHandlerService != null)
+                    IDeleteCache cookieHandler = DependencyService.Get<IDeleteCache>();
+                    if (cookieHandler != null)
                     {
-                        CookieHandlerService.DeleteCookie();
+                        cookieHandler.DeleteCookie();
                     }
                     Navigation.PopAsync(true);
                 }),
@@ -172,10 +172,10 @@ namespace Binet
             ToolbarItems.Add(Signout);
         }
 
-        private async void SimulateStartup(IFileHelper getFile, string filepath)
+        private async void DownloadAfterDelay(IFileHelper fileHelper, string filepath)
         {
             await Task.Delay(10000);
-            getFile.DownloadFileAndSave(filepath, Path.GetFileName(filepath));
+            fileHelper.DownloadFileAndSave(filepath, Path.GetFileName(filepath));
         }
 
         private void webOnNavigating(object sender, WebNavigatingEventArgs e)
@@ -191,7 +191,7 @@ namespace Binet
             {
                 Settings.login = true;
 
-                IsVisible = true;
+                loggedIn = true;
 
                 if (Device.RuntimePlatform == "iOS")
                 {
@@ -217,7 +217,7 @@ namespace Binet
             {
                 Settings.login = false;
 
-                IsVisible = false;
+                loggedIn = false;
 
                 ToolbarItems.Remove(menu);
 
@@ -233,16 +233,16 @@ namespace Binet
 
                 string filepath = "";
 
-                IFileHelper getFile = DependencyService.Get<IFileHelper>();
+                IFileHelper fileHelper = DependencyService.Get<IFileHelper>();
 
                 if (Device.RuntimePlatform == "Android")
                 {
                     //This code will get the path for saving file.
-                    IAndroidExternalStorageWriter myFile = DependencyService.Get<IAndroidExternalStorageWriter>();
+                    IAndroidExternalStorageWriter storageWriter = DependencyService.Get<IAndroidExternalStorageWriter>();
 
-                    if (myFile != null)
+                    if (storageWriter != null)
                     {
-                        filepath = myFile.CreateFile(uri);
+                        filepath = storageWriter.CreateFile(uri);
                     }
 
                     // With no path to save into, the download is not started and no handler is
@@ -253,12 +253,12 @@ namespace Binet
                     //This code will download actual file.
                     try
                     {
-                        if (getFile  != null)
+                        if (fileHelper  != null)
                         {
                             // The download waits ten seconds on another task before saving the
                             // file to the Android path.
                             Task task = new Task(() => {
-                                SimulateStartup(getFile, filepath);
+                                DownloadAfterDelay(fileHelper, filepath);
                             });
                             task.Start();
                         }
@@ -270,10 +270,10 @@ namespace Binet
                 }
                 else
                 {
-                    if (getFile  != null)
+                    if (fileHelper  != null)
                     {
                         // Here filepath is still empty, so the file name comes from an empty path.
-                        getFile.DownloadFileAndSave(uri, Path.GetFileName(filepath));
+                        fileHelper.DownloadFileAndSave(uri, Path.GetFileName(filepath));
                     }
                 }
 
@@ -282,13 +282,13 @@ namespace Binet
                 EventHandler<DownloadEventArgs> downloaded = null;
                 downloaded = (sender2, e2) =>
                 {
-                    getFile.OnFileDownloaded -= downloaded;
+                    fileHelper.OnFileDownloaded -= downloaded;
                     if (e2.FileSaved)
                     {
                         DisplayAlert("Downloader", "File Saved Successfully", "Close");
                     }
                 };
-                getFile.OnFileDownloaded += downloaded;
+                fileHelper.OnFileDownloaded += downloaded;
             }
         }
 

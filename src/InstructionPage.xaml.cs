@@ -44,7 +44,7 @@ namespace Binet {
 			this.instructionsView.Title = this.pickerC.Title;
 		}
 		
-		void Handle_Clicked (object sender, System.EventArgs e)
+		void Btn_Clicked (object sender, System.EventArgs e)
 		{
 			// The picker title, not the index, tells BinetPage which report language to use.
 			this.Navigation.PushAsync (new BinetPage (this.pickerC.Title));

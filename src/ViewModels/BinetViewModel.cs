@@ -22,7 +22,7 @@ namespace Binet.ViewModels
         /// URL is the base address plus the stored language code, e.g. base "x/" with "ar" gives
         /// "x/ar".
         /// </summary>
-        public BinetViewModel(bool isVisible, string url)
+        public BinetViewModel(bool loggedIn, string url)
         {
             binetComp binetComp = new binetComp();
 
