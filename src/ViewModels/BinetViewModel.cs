@@ -24,8 +24,6 @@ namespace Binet.ViewModels
         /// </summary>
         public BinetViewModel(bool loggedIn, string url)
         {
-            binetComp binetComp = new binetComp();
-
             Name = AppResources.PleaseWait;
             English = AppResources.English;
             MyDataProperty = AppResources.Logout;
@@ -94,31 +92,31 @@ namespace Binet.ViewModels
         {
             get
             {
-                return new Command<string>((Lang) =>
+                return new Command<string>((lang) =>
                 {
-                    bool Sta = false;
+                    bool rightToLeft = false;
 
-                    // Sta is true when switching away from non-Arabic into Arabic, which selects
+                    // rightToLeft is true when switching away from non-Arabic into Arabic, which selects
                     // right-to-left below.
                     if (Settings.Lang != "ar")
                     {
-                        Sta = true;
+                        rightToLeft = true;
                     }
                     // Toggles the stored value: "ar" becomes "en", and anything else becomes "ar".
-                    Lang = Settings.Lang == "ar" ? "en" : "ar";
+                    lang = Settings.Lang == "ar" ? "en" : "ar";
 
                     // The culture must change before the AppResources reads below, or the labels
                     // stay in the old language.
-                    CrossMultilingual.Current.CurrentCultureInfo = new System.Globalization.CultureInfo(Lang);
-                    var direction = Sta ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
-                    Settings.Lang = Lang;
-                    var p = new BinetPage("").FlowDirection = direction;
+                    CrossMultilingual.Current.CurrentCultureInfo = new System.Globalization.CultureInfo(lang);
+                    var direction = rightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+                    Settings.Lang = lang;
+                    new BinetPage("").FlowDirection = direction;
 
                     Name = AppResources.PleaseWait;
                     English = AppResources.English;
                     MyDataProperty = AppResources.Logout;
                     // Built from _url, not URL, so "x/ar" becomes "x/en" rather than "x/aren".
-                    URL = _url + Lang;
+                    URL = _url + lang;
                 });
             }
         }
@@ -130,10 +128,10 @@ namespace Binet.ViewModels
                 {
                     // Get returns null when no platform registers IDeleteCache, and logout then
                     // clears nothing.
-                    var deleteC = DependencyService.Get<IDeleteCache>();
-                    if (deleteC != null)
+                    var cookieHandler = DependencyService.Get<IDeleteCache>();
+                    if (cookieHandler != null)
                     {
-                        deleteC.DeleteCookie();
+                        cookieHandler.DeleteCookie();
                     }
                 });
             }

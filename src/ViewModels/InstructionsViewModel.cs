@@ -128,20 +128,13 @@ namespace Binet.ViewModels
             {
                 // Unlike BinetViewModel, this uses the parameter as the culture name. It must be a
                 // valid name, or the CultureInfo constructor throws.
-                return new Command<string>((Lang) =>
+                return new Command<string>((lang) =>
                 {
-                    bool Sta = false;
-
-                    if (Lang == "ar")
-                    {
-                        Sta = true;
-                    }
-
-                    CrossMultilingual.Current.CurrentCultureInfo = new System.Globalization.CultureInfo(Lang);
+                    CrossMultilingual.Current.CurrentCultureInfo = new System.Globalization.CultureInfo(lang);
                     // Persisting here lets BinetViewModel pick up this language the next time it
                     // is constructed.
-                    Settings.Lang = Lang;
-                    var p = new InstructionPage();
+                    Settings.Lang = lang;
+                    new InstructionPage();
 
                     // Every label is re-read after the culture change. Each setter raises
                     // PropertyChanged, so bound views refresh.
