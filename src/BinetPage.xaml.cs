@@ -167,7 +167,7 @@ namespace Binet
             
             // The text comes from the view model binding, so the Logout resource is only the text
             // used before binding.
-            Signout.SetBinding(MenuItem.TextProperty, "MyDataProperty");
+            Signout.SetBinding(MenuItem.TextProperty, "Logout");
 
             ToolbarItems.Add(Signout);
         }

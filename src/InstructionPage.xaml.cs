@@ -14,7 +14,7 @@ namespace Binet {
 			global::Xamarin.Forms.NavigationPage.SetHasNavigationBar (this, false);
 			this.instructionsView = new global::Binet.ViewModels.InstructionsViewModel ();
 			base.BindingContext = this.instructionsView;
-			this.pickerC.SetBinding (global::Xamarin.Forms.Picker.ItemsSourceProperty, "CountryList");
+			this.pickerC.SetBinding (global::Xamarin.Forms.Picker.ItemsSourceProperty, "ReportLanguages");
 			this.pickerC.SetBinding (global::Xamarin.Forms.Picker.SelectedItemProperty, "Title");
 			var ar = new global::Xamarin.Forms.TapGestureRecognizer ();
 			ar.Tapped += (s, e) => {

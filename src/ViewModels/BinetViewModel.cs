@@ -26,7 +26,7 @@ namespace Binet.ViewModels
         {
             Name = AppResources.PleaseWait;
             English = AppResources.English;
-            MyDataProperty = AppResources.Logout;
+            Logout = AppResources.Logout;
             CancelCommand = new Command(async () => await Cancel());
             // Starts from the language persisted in Settings, so the page opens in the last chosen
             // language.
@@ -114,7 +114,7 @@ namespace Binet.ViewModels
 
                     Name = AppResources.PleaseWait;
                     English = AppResources.English;
-                    MyDataProperty = AppResources.Logout;
+                    Logout = AppResources.Logout;
                     // Built from _url, not URL, so "x/ar" becomes "x/en" rather than "x/aren".
                     URL = _url + lang;
                 });
@@ -137,14 +137,14 @@ namespace Binet.ViewModels
             }
         }
 
-        private string _MyDataProperty;
-        public string MyDataProperty
+        private string _Logout;
+        public string Logout
         {
-            get => _MyDataProperty;
+            get => _Logout;
             set
             {
-                _MyDataProperty = value;
-                OnPropertyChanged("MyDataProperty");
+                _Logout = value;
+                OnPropertyChanged("Logout");
             }
         }
 

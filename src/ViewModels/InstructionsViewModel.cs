@@ -32,7 +32,7 @@ namespace Binet.ViewModels
             BinetTest = AppResources.BinetTest;
             // The order is Arabic, English, then both. PickerViewModel and changeLang use the same
             // order, so a position means the same option everywhere.
-            CountryList = new ObservableCollection<string>()
+            ReportLanguages = new ObservableCollection<string>()
                  {
                AppResources.Arabic,
                AppResources.EnglishL,
@@ -146,9 +146,9 @@ namespace Binet.ViewModels
                     How = AppResources.How;
                     reportLangT = AppResources.reportLangT;
                     BinetTest = AppResources.BinetTest;
-                    // The whole collection is replaced, so the CountryList setter notifies the
+                    // The whole collection is replaced, so the ReportLanguages setter notifies the
                     // picker. The replacement must keep the constructor's item order.
-                    CountryList = new ObservableCollection<string>()
+                    ReportLanguages = new ObservableCollection<string>()
                  {
                AppResources.Arabic,
                AppResources.EnglishL,
@@ -163,14 +163,14 @@ namespace Binet.ViewModels
         }
 
 
-        ObservableCollection<string> _CountryList;
-        public ObservableCollection<string> CountryList
+        ObservableCollection<string> _ReportLanguages;
+        public ObservableCollection<string> ReportLanguages
         {
-            get => _CountryList;
+            get => _ReportLanguages;
             set
             {
-                _CountryList = value;
-                OnPropertyChanged("CountryList");
+                _ReportLanguages = value;
+                OnPropertyChanged("ReportLanguages");
             }
         }
 

@@ -6,15 +6,15 @@ namespace Binet.ViewModels
 {
     public class PickerViewModel : INotifyPropertyChanged
     {
-        private ObservableCollection<string> countryList;
+        private ObservableCollection<string> reportLanguages;
 
-        public ObservableCollection<string> CountryList
+        public ObservableCollection<string> ReportLanguages
         {
-            get => countryList;
+            get => reportLanguages;
             set
             {
-                countryList = value;
-                OnPropertyChanged("CountryList");
+                reportLanguages = value;
+                OnPropertyChanged("ReportLanguages");
             }
         }
 
@@ -22,8 +22,8 @@ namespace Binet.ViewModels
         public PickerViewModel()
         {
             // Assigns the field directly, so no change is raised. The items stay in the
-            // construction-time culture until CountryList is replaced.
-            countryList = new ObservableCollection<string>()
+            // construction-time culture until ReportLanguages is replaced.
+            reportLanguages = new ObservableCollection<string>()
             {
                AppResources.Arabic,
                AppResources.EnglishL,

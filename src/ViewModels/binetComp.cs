@@ -7,7 +7,7 @@ namespace Binet.ViewModels
     {
             public string Name;
             public string English;
-            public string MyDataProperty;
+            public string Logout;
         
     }
 }
