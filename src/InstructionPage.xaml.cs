@@ -3,27 +3,27 @@ using Xamarin.Forms;
 namespace Binet {
 	
 	
-	public partial class InstructionPage : global::Xamarin.Forms.ContentPage {
+	public partial class InstructionPage : ContentPage {
 		
         public double width;
 
-		private global::Binet.ViewModels.InstructionsViewModel instructionsView;
+		private Binet.ViewModels.InstructionsViewModel instructionsView;
 		
 		public InstructionPage () {
 			this.InitializeComponent ();
-			global::Xamarin.Forms.NavigationPage.SetHasNavigationBar (this, false);
-			this.instructionsView = new global::Binet.ViewModels.InstructionsViewModel ();
+			NavigationPage.SetHasNavigationBar (this, false);
+			this.instructionsView = new Binet.ViewModels.InstructionsViewModel ();
 			base.BindingContext = this.instructionsView;
-			this.pickerC.SetBinding (global::Xamarin.Forms.Picker.ItemsSourceProperty, "ReportLanguages");
-			this.pickerC.SetBinding (global::Xamarin.Forms.Picker.SelectedItemProperty, "Title");
-			var ar = new global::Xamarin.Forms.TapGestureRecognizer ();
-			ar.Tapped += (s, e) => {
+			this.pickerC.SetBinding (Picker.ItemsSourceProperty, "ReportLanguages");
+			this.pickerC.SetBinding (Picker.SelectedItemProperty, "Title");
+			var hyplinkTap = new TapGestureRecognizer ();
+			hyplinkTap.Tapped += (s, e) => {
 				Xamarin.Forms.Device.OpenUri (new System.Uri ("http://quiz.example:70"));
 			};
-			this.hyplink.GestureRecognizers.Add (ar);
-			this.hyplink.TextColor = Color.FromHex ("0000FF");
-			var use = Helpers.Settings.Lang == "ar" ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
-			this.FlowDirection = use;
+			this.hyplink.GestureRecognizers.Add (hyplinkTap);
+			this.hyplink.TextColor = Color.Blue;
+			var flow = Helpers.Settings.Lang == "ar" ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+			this.FlowDirection = flow;
 		}
 		
 		void PickerC_SelectedIndexChanged (object sender, System.EventArgs e)
@@ -31,7 +31,7 @@ namespace Binet {
 			// SelectedIndex -1 means nothing is picked, so the combined English/Arabic entry
 			// becomes the default and its text becomes the title that is passed on.
 			if (this.pickerC.SelectedIndex == -1) {
-				this.pickerC.SelectedItem = global::Binet.Resources.AppResources.EnglishArabic;
+				this.pickerC.SelectedItem = Binet.Resources.AppResources.EnglishArabic;
 				this.pickerC.Title = this.pickerC.SelectedItem.ToString ();
 			}
 			// Any chosen entry, Arabic at index 0 included, replaces the title with its item text.
@@ -63,7 +63,6 @@ namespace Binet {
 
 		protected override void OnAppearing ()
 		{
-			var viewModel = new Binet.ViewModels.InstructionsViewModel ();
 			if (Device.RuntimePlatform == Device.Android) {
 				// On Android the language is reapplied only when this page is not the sole page on
 				// the navigation stack.
@@ -75,8 +74,8 @@ namespace Binet {
 			}
 			// The language may have been changed in the popup, so layout direction is set again on
 			// every appearance.
-			var use = Helpers.Settings.Lang == "ar" ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
-			this.FlowDirection = use;
+			var flow = Helpers.Settings.Lang == "ar" ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+			this.FlowDirection = flow;
 		}
 	}
 }

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace Binet
 {
-	public partial class PopUpPage : global::Rg.Plugins.Popup.Pages.PopupPage
+	public partial class PopUpPage : Rg.Plugins.Popup.Pages.PopupPage
 	{
 		Binet.ViewModels.InstructionsViewModel instructionsView = new Binet.ViewModels.InstructionsViewModel();
 		InstructionPage InstructionPage = new InstructionPage();
