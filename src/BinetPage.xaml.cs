@@ -62,7 +62,7 @@ namespace Binet
 
             first = 0;
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 // Android uses the overflow toolbar item and the logout item in place of the "..."
                 // menu.
@@ -73,7 +73,7 @@ namespace Binet
                     AddLogoutBtn();
                 }
             }
-            else if (Device.RuntimePlatform == "iOS")
+            else if (Device.RuntimePlatform == Device.iOS)
             {
                 ToolbarItems.Remove(langA);
             }
@@ -193,7 +193,7 @@ namespace Binet
 
                 loggedIn = true;
 
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     // On iOS the toolbar is empty once logged out, so the menu is added back only
                     // if no item is left.
@@ -202,7 +202,7 @@ namespace Binet
                         ToolbarItems.Add(menu);
                     }
                 }
-                else if (Device.RuntimePlatform == "Android")
+                else if (Device.RuntimePlatform == Device.Android)
                 {
                     // These items are added once, so that a Login url removes them all.
                     if (!ToolbarItems.Contains(langA))
@@ -235,7 +235,7 @@ namespace Binet
 
                 IFileHelper fileHelper = DependencyService.Get<IFileHelper>();
 
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == Device.Android)
                 {
                     //This code will get the path for saving file.
                     IAndroidExternalStorageWriter storageWriter = DependencyService.Get<IAndroidExternalStorageWriter>();
